@@ -19,6 +19,7 @@ namespace GarveVex.WinIO
 
 		#region 成员变量
 		private static readonly object locker = new object();
+		private static readonly bool is64 = BaseDevice.getSystemVersion() == "64bit";
 		private static int initialCount = 0;
 
 		/// <summary>
@@ -38,7 +39,6 @@ namespace GarveVex.WinIO
 			{
 				if (initialCount++ > 0)
 					return;
-				bool is64 = BaseDevice.getSystemVersion() == "64bit";
 				if (is64 ? WinIo64.InitializeWinIo() : WinIo32.InitializeWinIo())
 				{
 					GetPhysLongDelegate = is64 ? (GetPhysLong)WinIo64.GetPhysLong : WinIo32.GetPhysLong;
@@ -58,7 +58,7 @@ namespace GarveVex.WinIO
 					return;
 				if (GetPhysLongDelegate != null)
 				{
-					if (BaseDevice.getSystemVersion() == "64bit")
+					if (is64)
 						WinIo64.ShutdownWinIo();
 					else
 						WinIo32.ShutdownWinIo();
