@@ -11,12 +11,9 @@ TEST_DATA = $(CURDIR)/tests/bin/data
 stubs: $(STUBS)
 
 stubs/libWinIo64.so: stubs/winio.c
-	gcc -Wall -O2 -shared -fPIC -o $@ $<
-
 stubs/libuser32.so: stubs/user32.c
-	gcc -Wall -O2 -shared -fPIC -o $@ $<
-
 stubs/ptyserial.so: stubs/ptyserial.c
+$(STUBS):
 	gcc -Wall -O2 -shared -fPIC -o $@ $< -ldl
 
 build: stubs
