@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Concurrent;
+using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Threading;
 using GarveVex.Device;
 using Xunit;
 
@@ -56,6 +58,24 @@ namespace GarveVex.Tests
 			Assert.True(pressed.TryTake(out key, 2000));
 			Assert.Same(device.FKey, key);
 			Assert.Equal(EXDevice.nFKEY, key.KeyCode);
+
+			// Started again at once for the other value: the first thread must not go on beside
+			// the new one, which runs in the background.
+			device.KeyListener.Stop();
+			device.KeyListener.Start(EXDevice.FKEY);
+			Thread thread = (Thread)typeof(KeyListener).GetField("keyListenerThread", BindingFlags.NonPublic | BindingFlags.Instance)
+				.GetValue(device.KeyListener);
+			Assert.True(thread.IsBackground);
+			Thread.Sleep(300);
+			while (pressed.TryTake(out key)) { }
+			Assert.False(pressed.TryTake(out key, 500));
+
+			// Emptied keys end the thread; a later Start listens again.
+			device.KeyListener.Keys = null;
+			Thread.Sleep(300);
+			device.KeyListener.Keys = new Key[] { device.FKey };
+			device.KeyListener.Start(EXDevice.nFKEY);
+			Assert.True(pressed.TryTake(out key, 2000));
 
 			device.Dispose();
 			System.Threading.Thread.Sleep(300);

@@ -76,6 +76,24 @@ namespace GarveVex.Tests
 			Assert.False(location.IsOpen);
 		}
 
+		[Fact]
+		public void DisposeClosesEveryOpenPortEvenAfterTheModulesAreSwitchedOff()
+		{
+			device.BarcodeModule.PortName = folder + "/module";
+			device.FingerprintModule.PortName = folder + "/scanner";
+			device.BarcodeModule.Enable();
+			device.FingerprintModule.Enable();
+			device.BarcodeModule.Open();
+			device.FingerprintModule.Open();
+			Assert.True(device.BarcodeModule.IsOpen && device.FingerprintModule.IsOpen);
+
+			device.BarcodeModule.Disable();
+			device.FingerprintModule.Disable();
+			device.Dispose();
+			Assert.False(device.BarcodeModule.IsOpen);
+			Assert.False(device.FingerprintModule.IsOpen);
+		}
+
 		/// <summary>
 		/// Plays .NET Framework's event thread, which Mono lacks: once the bytes have arrived, it
 		/// raises the port's DataReceived through the base class's internal OnDataReceived.

@@ -124,12 +124,11 @@ namespace GarveVex.Device
 		}
 
 		/// <summary>
-		/// This applies the same register-equals-1 check as Open. If the module is disabled first,
-		/// Close leaves the port open.
+		/// This closes the port whenever it is open, even if the module was disabled first.
 		/// </summary>
 		public void Close()
 		{
-			if (Status == 1u)
+			if (serialPort.IsOpen)
 			{
 				serialPort.Close();
 			}

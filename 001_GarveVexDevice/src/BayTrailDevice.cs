@@ -258,7 +258,7 @@ namespace GarveVex.Device
 			keyListener.Keys = new Key[] { fKey };
         }
 		/// <summary>
-		/// The finalizer repeats Dispose. Close only runs while the barcode register reads 1.
+		/// The finalizer repeats the barcode and listener steps of Dispose.
 		/// </summary>
 		~BayTrailDevice()
 		{
@@ -274,6 +274,10 @@ namespace GarveVex.Device
 		public void Dispose()
 		{
 			if (barcodeModule != null) barcodeModule.Close();
+			if (fingerprintModule != null) fingerprintModule.Close();
+			if (locationModule != null) locationModule.Close();
+			if (rfidModule != null) rfidModule.Close();
+			if (idCardModule != null) idCardModule.Close();
 			if (keyListener != null) keyListener.Stop();
         }
         #endregion

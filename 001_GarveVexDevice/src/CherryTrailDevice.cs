@@ -145,8 +145,8 @@ namespace GarveVex.Device
 			keyListener.Keys = new Key[] { fKey };
         }
 		/// <summary>
-		/// The finalizer repeats Dispose. Calling Dispose explicitly runs the same Close and Stop
-		/// again when the object is collected.
+		/// The finalizer repeats the barcode Close and the Stop of Dispose. Calling Dispose
+		/// explicitly runs them again when the object is collected.
 		/// </summary>
 		~CherryTrailDevice()
 		{
@@ -161,9 +161,12 @@ namespace GarveVex.Device
 		/// </summary>
 		public void Dispose()
 		{
-			// Close only acts while the barcode register reads 1. Disabling the module before
-			// Dispose leaves the port open.
+			// Every module's open port is closed, whatever its power state.
 			if (barcodeModule != null) barcodeModule.Close();
+			if (fingerprintModule != null) fingerprintModule.Close();
+			if (locationModule != null) locationModule.Close();
+			if (rfidModule != null) rfidModule.Close();
+			if (idCardModule != null) idCardModule.Close();
 			if (keyListener != null) keyListener.Stop();
         }
         #endregion

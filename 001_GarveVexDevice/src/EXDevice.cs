@@ -203,7 +203,7 @@ namespace GarveVex.Device {
         }
         /// <summary>
         /// Only the barcode module and the key listener are released here; the serial-port modules
-        /// are left for the caller to close.
+        /// are left for Dispose to close.
         /// </summary>
         ~EXDevice() {
             if (barcodeModule != null)
@@ -214,6 +214,14 @@ namespace GarveVex.Device {
         public void Dispose() {
             if (barcodeModule != null)
                 barcodeModule.Close();
+            if (fingerprintModule != null)
+                fingerprintModule.Close();
+            if (locationModule != null)
+                locationModule.Close();
+            if (rfidModule != null)
+                rfidModule.Close();
+            if (idCardModule != null)
+                idCardModule.Close();
             if (keyListener != null)
                 keyListener.Stop();
         }

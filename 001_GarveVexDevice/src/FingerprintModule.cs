@@ -87,11 +87,10 @@ namespace GarveVex.Device {
         }
 
         /// <summary>
-        /// If the module was disabled while the port was open, Close skips the port and leaves it
-        /// open.
+        /// Closes the port whenever it is open, whatever the power state.
         /// </summary>
         public void Close() {
-            if (Status == 0x01) {
+            if (serialPort.IsOpen) {
                 serialPort.Close();
             }
         }

@@ -25,16 +25,16 @@ namespace GarveVex.Device {
 
         /// <summary>
         /// Calling Start again while already listening does nothing, so the pressed value given
-        /// first stays in effect until Stop.
+        /// first stays in effect until Stop or until the thread ends for want of keys.
         /// </summary>
         public void Start(uint keycode_fkey) {
-            if (isListening)
+            if (isListening && keyListenerThread.IsAlive)
                 return;
             isListening = true;
             keyListenerThread = new Thread(() => {
                 // Replacing Keys with null or an empty array ends the thread, and Start must then
-                // be called again.
-                while (isListening && keys != null && keys.Length > 0) {
+                // be called again. A thread that a later Start has replaced ends as well.
+                while (isListening && keyListenerThread == Thread.CurrentThread && keys != null && keys.Length > 0) {
                     List<Key> preKeys = new List<Key>();
                     foreach (Key key in keys) {
                         if (key.Status == keycode_fkey) {
@@ -52,6 +52,7 @@ namespace GarveVex.Device {
                     Thread.Sleep(100);
                 }
             });
+            keyListenerThread.IsBackground = true;
             keyListenerThread.Start();
         }
         public void Stop() {

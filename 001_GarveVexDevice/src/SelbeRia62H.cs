@@ -136,8 +136,8 @@ namespace GarveVex.Device
 			keyListener.Keys = new Key[] { fKey };
         }
 		/// <summary>
-		/// The finalizer runs the same steps as Dispose, so after an explicit Dispose they execute
-		/// twice.
+		/// The finalizer runs the barcode and listener steps of Dispose, so after an explicit
+		/// Dispose they execute twice.
 		/// </summary>
 		~SelbeRia62H()
 		{
@@ -152,9 +152,12 @@ namespace GarveVex.Device
 		/// </summary>
 		public void Dispose()
 		{
-			// The barcode port is closed only while its register reads 1. Disable the module after
-			// Dispose, not before, or the port stays open.
+			// Every module's open port is closed, whatever its power state.
 			if (barcodeModule != null) barcodeModule.Close();
+			if (fingerprintModule != null) fingerprintModule.Close();
+			if (locationModule != null) locationModule.Close();
+			if (rfidModule != null) rfidModule.Close();
+			if (idCardModule != null) idCardModule.Close();
 			if (keyListener != null) keyListener.Stop();
         }
         #endregion

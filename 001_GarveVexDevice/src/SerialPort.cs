@@ -27,19 +27,21 @@ namespace GarveVex.Device {
         /// themselves.
         /// </summary>
         private void SerialPort_DataReceived(object sender, SerialDataReceivedEventArgs e) {
-            if (isClosing)
-                return;
             try {
+                // Set before isClosing is checked, so Close either sees this receive and waits
+                // for it, or this receive sees Close and returns.
                 isListening = true;
+                if (isClosing)
+                    return;
                 if (IsOpen) {//此时可能off了
                     if (this.BytesToRead > 0) {
                         // The short pause lets more of a burst arrive so it is delivered as one
                         // chunk rather than several fragments.
                         System.Threading.Thread.Sleep(10);
-                        // Read may return fewer bytes than requested, so the tail of the array can
-                        // stay zero.
+                        // Read may return fewer bytes than requested, so the array is cut to the
+                        // count read.
                         byte[] recBuff = new byte[this.BytesToRead];
-                        this.Read(recBuff, 0, recBuff.Length);
+                        Array.Resize(ref recBuff, this.Read(recBuff, 0, recBuff.Length));
 
                         if (OnDataReceived != null) OnDataReceived(recBuff);
                     }
