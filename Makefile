@@ -2,7 +2,7 @@
 # make run:  builds and starts the service application with the stand-ins.
 
 STUBS = stubs/libWinIo64.so stubs/libuser32.so stubs/ptyserial.so
-APP = 002_GarveVexServiceApplication/bin/Debug/net48/GarveVex.ServiceApplication.exe
+APP = GarveVex.ServiceApplication/bin/Debug/net48/GarveVex.ServiceApplication.exe
 WINIO_PHYSMEM ?= /tmp/garvevex-physmem
 TEST_DATA = $(CURDIR)/tests/bin/data
 
@@ -26,7 +26,7 @@ test: build
 		dotnet test tests/GarveVex.Tests.csproj --no-build
 
 run: stubs
-	dotnet build 002_GarveVexServiceApplication/GarveVexServiceApplication.csproj
+	dotnet build GarveVex.ServiceApplication/GarveVexServiceApplication.csproj
 	$(if $(DISPLAY),,xvfb-run -a) env LD_LIBRARY_PATH=$(CURDIR)/stubs WINIO_PHYSMEM=$(WINIO_PHYSMEM) mono $(APP)
 
 clean:
