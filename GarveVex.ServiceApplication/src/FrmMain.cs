@@ -32,9 +32,7 @@ namespace GarveVex.ServiceApplication
 
             XDevice = new SelbeRia62H();
             XDevice.KeyListener.OnKeyEvent += KeyListener_OnKeyEvent;
-            // The listener is started for the same key code that KeyListener_OnKeyEvent compares
-            // against, so both values must change together.
-            XDevice.KeyListener.Start(1284538880u);
+            XDevice.KeyListener.Start(SelbeRia62H.FKEY);
 
             register = new Register();
             register.Domain = FKEY_REGEDITKEY_DOMAIN;
@@ -53,7 +51,7 @@ namespace GarveVex.ServiceApplication
             if (onPressedKeys.Length == 1 && onPressedKeys[0] != null)
             {
                 uint keyCode = onPressedKeys[0].KeyCode;
-                if (keyCode == 1284538880u)
+                if (keyCode == SelbeRia62H.FKEY)
                 {
                     FKey_OnKeyEvent();
                 }
@@ -80,30 +78,30 @@ namespace GarveVex.ServiceApplication
 			if (register.IsRegeditKeyExist(FKEY_REGEDITKEY_NAME, FKEY_REGEDITKEY_SUBKEY, FKEY_REGEDITKEY_DOMAIN))
 			{
 				object regeditKey = register.ReadRegeditKey(FKEY_REGEDITKEY_NAME, FKEY_REGEDITKEY_SUBKEY, FKEY_REGEDITKEY_DOMAIN);
-                string text = ((regeditKey != null) ? regeditKey.ToString() : null);
+                string startProcessPath = ((regeditKey != null) ? regeditKey.ToString() : null);
                 // Running processes are matched by file name without extension, so
                 // "C:\\App\\Tool.exe" is looked up as "Tool".
-                string filename = ((text != null) ? Path.GetFileNameWithoutExtension(text) : null);
-				if (text != null && File.Exists(text))
+                string filename = ((startProcessPath != null) ? Path.GetFileNameWithoutExtension(startProcessPath) : null);
+				if (startProcessPath != null && File.Exists(startProcessPath))
 				{
 					Process process = null;
 					Process[] processesByName = Process.GetProcessesByName(filename);
-					foreach (Process process2 in processesByName)
+					foreach (Process runningProcess in processesByName)
 					{
-						if (process2 != null)
+						if (runningProcess != null)
 						{
-							process = process2;
+							process = runningProcess;
 							break;
 						}
 					}
 					if (process == null)
 					{
-						FileInfo fileInfo = new FileInfo(text);
+						FileInfo fileInfo = new FileInfo(startProcessPath);
                         DirectoryInfo directory = ((fileInfo != null) ? fileInfo.Directory : null);
                         string fullName = ((directory != null) ? directory.FullName : null);
 						// Starting in the program's own folder lets it resolve relative paths next
 						// to its executable.
-						Process.Start(new ProcessStartInfo(text) { WorkingDirectory = fullName });
+						Process.Start(new ProcessStartInfo(startProcessPath) { WorkingDirectory = fullName });
 						return;
 					}
 					User32.SwitchToThisWindow(process.MainWindowHandle, true);
@@ -113,7 +111,7 @@ namespace GarveVex.ServiceApplication
 				}
 				return;
 			}
-			register.WriteRegeditKey(FKEY_REGEDITKEY_NAME, (object)"");
+			register.WriteRegeditKey(FKEY_REGEDITKEY_NAME, "");
 		}
 
         protected override void Dispose(bool disposing)
