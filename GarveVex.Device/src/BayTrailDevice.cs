@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using GarveVex.Device;
-using GarveVex.Util;
 
 namespace GarveVex.Device
 {
@@ -186,8 +185,6 @@ namespace GarveVex.Device
 				// Words that were never written, or reads that failed, come back as 0. They then
 				// appear as NUL characters in the returned string.
 				this.guid = Encoding.ASCII.GetString(allByte);
-				// The hex rendering in temp is computed but never used.
-				string temp = ConvertUtil.ByteArrayToHexString(allByte);
 
 				return this.guid;
 			}
@@ -198,7 +195,6 @@ namespace GarveVex.Device
 				// bytes, or Array.Copy throws before any register is written. Bytes beyond the
 				// 36th are ignored.
 				byte[] allByte = Encoding.ASCII.GetBytes(this.guid);
-				string temp = ConvertUtil.ByteArrayToHexString(allByte);
 
 				// The string is split into nine 4-byte groups in order. Bytes 0 to 3 go to g0, and
 				// bytes 32 to 35 go to g8.

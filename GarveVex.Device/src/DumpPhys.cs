@@ -63,19 +63,18 @@ namespace GarveVex.Device
                 // not checked, so a failed read also yields 0.
                 if(WinIo.GetPhysLongDelegate != null)
 				{
-					bool result = WinIo.GetPhysLongDelegate((UIntPtr)memAddr, &value);
+					WinIo.GetPhysLongDelegate((UIntPtr)memAddr, &value);
 				}
 
 				return value;
 			}
 			set
 			{
-				uint dataVal = value;
 				ulong memAddr = ulong.Parse(physAddress, NumberStyles.HexNumber);
                 // If the setter delegate is unbound, the write is silently skipped.
                 if (WinIo.SetPhysLongDelegate != null)
 				{
-					WinIo.SetPhysLongDelegate((UIntPtr)memAddr, dataVal);
+					WinIo.SetPhysLongDelegate((UIntPtr)memAddr, value);
 				}
 			}
 		}

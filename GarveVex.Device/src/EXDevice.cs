@@ -13,8 +13,8 @@ namespace GarveVex.Device {
         /// FKEY and nFKEY are the two raw values the function-key register can report; pass one of
         /// them to KeyListener.Start to say which value counts as pressed.
         /// </summary>
-        public const uint FKEY = (uint)Key.KEYCODE_FKEY;
-        public const uint nFKEY = (uint)Key.KEYCODE_nFKEY;
+        public const uint FKEY = Key.KEYCODE_FKEY;
+        public const uint nFKEY = Key.KEYCODE_nFKEY;
 
         private string guid;
         /// <summary>
@@ -63,8 +63,6 @@ namespace GarveVex.Device {
                 // can differ from what was written.
                 guid = Encoding.ASCII.GetString(guidb);
 
-                string enc = Util.ConvertUtil.ByteArrayToHexString(guidb);
-
                 return guid;
             }
             set {
@@ -72,8 +70,6 @@ namespace GarveVex.Device {
                 // The value must encode to at least 36 ASCII bytes; a shorter string makes the
                 // copies below throw, and anything past byte 36 is dropped.
                 byte[] guidb = Encoding.ASCII.GetBytes(guid);
-
-                string enc = Util.ConvertUtil.ByteArrayToHexString(guidb);
 
                 byte[] b7C3720B3 = new byte[4];
                 byte[] b7C3720B7 = new byte[4];
