@@ -76,10 +76,10 @@ namespace GarveVex.Device
 		/// This forwards raw frames from the port to subscribers. If nobody has subscribed, the
 		/// data is dropped.
 		/// </summary>
-		private void SerialPort_OnDataReceived(byte[] _data)
+		private void SerialPort_OnDataReceived(byte[] data)
 		{
 			if (OnDataReceived != null)
-				OnDataReceived(_data);
+				OnDataReceived(data);
 		}
 
 		#region 重写

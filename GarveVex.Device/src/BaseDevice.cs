@@ -10,19 +10,19 @@ namespace GarveVex.Device {
         /// returns "32bit".
         /// </summary>
         public static String getSystemVersion() {
-            String sb = null;
+            String version = null;
             if (IntPtr.Size == 4) {
-                sb = "32bit";
+                version = "32bit";
 
             }
             else if (IntPtr.Size == 8) {
-                sb = "64bit";
+                version = "64bit";
             }
             else {
-                sb = "unknow";
+                version = "unknow";
             }
 
-            return sb;
+            return version;
         }
     }
 }

@@ -49,8 +49,8 @@ namespace GarveVex.Device {
             serialPort.OnDataReceived += SerialPort_OnDataReceived;
         }
 
-        private void SerialPort_OnDataReceived(byte[] _data) {
-            if (OnDataReceived != null) OnDataReceived(_data);
+        private void SerialPort_OnDataReceived(byte[] data) {
+            if (OnDataReceived != null) OnDataReceived(data);
         }
 
         /// <summary>

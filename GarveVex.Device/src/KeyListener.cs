@@ -27,7 +27,7 @@ namespace GarveVex.Device {
         /// Calling Start again while already listening does nothing, so the pressed value given
         /// first stays in effect until Stop or until the thread ends for want of keys.
         /// </summary>
-        public void Start(uint keycode_fkey) {
+        public void Start(uint pressedKeyCode) {
             if (isListening && keyListenerThread.IsAlive)
                 return;
             isListening = true;
@@ -35,19 +35,19 @@ namespace GarveVex.Device {
                 // Replacing Keys with null or an empty array ends the thread, and Start must then
                 // be called again. A thread that a later Start has replaced ends as well.
                 while (isListening && keyListenerThread == Thread.CurrentThread && keys != null && keys.Length > 0) {
-                    List<Key> preKeys = new List<Key>();
+                    List<Key> pressedKeys = new List<Key>();
                     foreach (Key key in keys) {
-                        if (key.Status == keycode_fkey) {
+                        if (key.Status == pressedKeyCode) {
                             // KeyCode is overwritten with the pressed value of this Start call, so
                             // handlers see that value rather than the one set at construction.
-                            key.KeyCode = keycode_fkey;
-                            preKeys.Add(key);
+                            key.KeyCode = pressedKeyCode;
+                            pressedKeys.Add(key);
                         }
                     }
                     // The event fires on every poll while the key stays held, so handlers receive
                     // repeats about ten times per second.
-                    if (OnKeyEvent != null && preKeys.Count > 0) {
-                        OnKeyEvent(this, preKeys.ToArray());
+                    if (OnKeyEvent != null && pressedKeys.Count > 0) {
+                        OnKeyEvent(this, pressedKeys.ToArray());
                     }
                     Thread.Sleep(100);
                 }
